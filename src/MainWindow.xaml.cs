@@ -303,7 +303,7 @@ namespace Split_and_Merge
             // get file size in MB
             if (len >= 1024 * 1024 && len < 1024 * 1024 * 1024)
             {
-                len = len / 1047576;
+                len = len / (1024 * 1024);
                 fileSizeConvert = String.Format("{0:0.00}", len) + " MB";
             }
                 // get file size in GB
@@ -334,7 +334,7 @@ namespace Split_and_Merge
             // get file size in MB
             if (len >= 1024 * 1024 && len < 1024 * 1024 * 1024)
             {
-                len = len / 1047576;
+                len = len / (1024 * 1024);
                 fileSizeConvert = String.Format("{0:0.00}", len) + " MB";
             }
                 // get file size in GB
@@ -491,7 +491,6 @@ namespace Split_and_Merge
             fileSameName = false;
             checkMerge = true;
             int cnt = 0;
-            char[] charsToTrim = {'.', '0', '0', '1'};
             FileInfo fileInfo = new FileInfo(pathFileToMerge);
             String pathFolderInput = fileInfo.DirectoryName;
             String fileName = fileInfo.Name;
@@ -499,9 +498,9 @@ namespace Split_and_Merge
 
             FileList = new ArrayList();
 
-            // This strips trailing '.', '0' and '1' characters, so "movie.mkv.001" becomes
+            // This drops the first part's ".001" extension, so "movie.mkv.001" becomes
             // "movie.mkv", the name of the merged file.
-            fileName = fileName.TrimEnd(charsToTrim);
+            fileName = Path.GetFileNameWithoutExtension(fileName);
 
             //Check file existence in output folder
             if (File.Exists(pathFolderOutPut + "\\" + fileName))
