@@ -102,8 +102,8 @@ namespace Split_and_Merge
                 }
             }
 
-            // Delete file 
-            if (ckbDeleteMerge.IsChecked == true && fileSameName == false)
+            // Delete file, only once the merged file is complete
+            if (ckbDeleteMerge.IsChecked == true && fileSameName == false && checkMerge)
             {
                 try
                 {
@@ -165,8 +165,8 @@ namespace Split_and_Merge
                 MessageBox.Show("Unable to split file!", "PrileRia", MessageBoxButton.OK, MessageBoxImage.Asterisk);
             }
 
-            // Delete file
-            if (ckbDelete_Copy.IsChecked == true)
+            // Delete file, only once every part has been written
+            if (ckbDelete_Copy.IsChecked == true && checkSplit)
             {
                 try
                 {
