@@ -31,8 +31,8 @@ namespace Split_and_Merge
         private readonly SoundPlayer player = new SoundPlayer(Properties.Resources.beep_07);
         private string pathFileToSplit, pathFolderOutPut, pathFileToMerge, pathFileToChecksum;
         private string cksSHA1, cksMD5;
-        private long totalSize;
-        private int partFileSize, totalPart;
+        private long totalSize, partFileSize;
+        private int totalPart;
         private bool fileSameName = false;
 
         public MainWindow()
@@ -361,7 +361,7 @@ namespace Split_and_Merge
                 // Rounding up lets numFile parts cover the whole file. For example, 1000 bytes in
                 // 3 parts gives 334 bytes per part, and the last part gets the remaining 332. If
                 // the text is not a valid number, partFileSize keeps its previous value.
-                partFileSize = (int) Math.Ceiling((double) totalSize/numFile);
+                partFileSize = (long) Math.Ceiling((double) totalSize/numFile);
             }
             catch (Exception)
             {
@@ -453,7 +453,10 @@ namespace Split_and_Merge
                                     File.Create(pathFolderOutPut + "\\" + sourceFileName + "." +
                                                 string.Format("{0:000}", (i + 1)))))
                             {
-                                writer.Write(reader.ReadBytes(partFileSize));
+                                // A part is copied 1 MB at a time, so it may be larger than one
+                                // array can hold.
+                                for (long left = partFileSize; left > 0; left -= 1024 * 1024)
+                                    writer.Write(reader.ReadBytes((int) Math.Min(left, 1024 * 1024)));
                                 cnt++;
                             }
                         }
@@ -464,10 +467,10 @@ namespace Split_and_Merge
                                     File.Create(pathFolderOutPut + "\\" + sourceFileName + "." +
                                                 string.Format("{0:000}", (i + 1)))))
                             {
-                                // The cast to int is safe here because this branch runs only when
-                                // the remainder is no larger than partFileSize, which is itself an
-                                // int.
-                                writer.Write(reader.ReadBytes((int) calculatepartFileSize));
+                                // When rounding up has already used every byte, the remainder is
+                                // not positive and the last parts are left empty.
+                                for (long left = calculatepartFileSize; left > 0; left -= 1024 * 1024)
+                                    writer.Write(reader.ReadBytes((int) Math.Min(left, 1024 * 1024)));
                                 cnt++;
                             }
                         }
@@ -537,7 +540,7 @@ namespace Split_and_Merge
                         // The original size is estimated as the size of the first part times the
                         // number of parts. The last part is usually smaller, so this is an upper
                         // bound. For example, parts of 4, 4 and 2 bytes are reported as 12.
-                        partFileSize = (int) fileInfo.Length;
+                        partFileSize = fileInfo.Length;
                         totalSize = (long) partFileSize*totalPart;
                         // txblockFileSizeOri belongs to the UI thread, and this method runs on
                         // worker2.
@@ -560,10 +563,9 @@ namespace Split_and_Merge
                         {
                             using (BinaryReader reader = new BinaryReader(File.OpenRead(file)))
                             {
-                                // Each part is read whole into memory before it is written. The
-                                // cast limits a part to int range, which matches the int
-                                // partFileSize used by SplitFile.
-                                writer.Write(reader.ReadBytes((int) reader.BaseStream.Length));
+                                // Each part is copied 1 MB at a time, as SplitFile wrote it.
+                                for (long left = reader.BaseStream.Length; left > 0; left -= 1024 * 1024)
+                                    writer.Write(reader.ReadBytes((int) Math.Min(left, 1024 * 1024)));
                                 cnt++;
                             }
 
