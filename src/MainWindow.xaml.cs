@@ -29,7 +29,7 @@ namespace Split_and_Merge
         private readonly BackgroundWorker worker3 = new BackgroundWorker();
 
         private readonly SoundPlayer player = new SoundPlayer(Properties.Resources.beep_07);
-        private string pathFileToSplit, pathFolderOutPut, pathFileToMerge, pathFileToChecksum;
+        private string pathFileToSplit, pathFolderOutPut, pathFileToMerge, pathFolderOutPutMerge, pathFileToChecksum;
         private string cksSHA1, cksMD5;
         private long totalSize, partFileSize;
         private int totalPart;
@@ -253,7 +253,7 @@ namespace Split_and_Merge
 
                 //Get folder path
                 FileInfo fileInfo = new FileInfo(pathFileToMerge);
-                txbOutputFolderMerge.Text = pathFolderOutPut = fileInfo.DirectoryName;
+                txbOutputFolderMerge.Text = pathFolderOutPutMerge = fileInfo.DirectoryName;
             }
         }
 
@@ -265,7 +265,7 @@ namespace Split_and_Merge
                                          {Title = "Please select a folder!"};
             if (dlg.ShowDialog())
             {
-                txbOutputFolderMerge.Text = pathFolderOutPut = dlg.FileName;
+                txbOutputFolderMerge.Text = pathFolderOutPutMerge = dlg.FileName;
             }
         }
 
@@ -506,7 +506,7 @@ namespace Split_and_Merge
             fileName = Path.GetFileNameWithoutExtension(fileName);
 
             //Check file existence in output folder
-            if (File.Exists(pathFolderOutPut + "\\" + fileName))
+            if (File.Exists(pathFolderOutPutMerge + "\\" + fileName))
             {
                 MessageBox.Show(
                     "A file with the same name as the file will be merged already exits in the folder!" +
@@ -521,7 +521,7 @@ namespace Split_and_Merge
                     // part is then added in numeric order.
                     using (BinaryWriter writer =
                         new BinaryWriter(
-                            File.Open(pathFolderOutPut + "\\" + fileName, FileMode.Append, FileAccess.Write)))
+                            File.Open(pathFolderOutPutMerge + "\\" + fileName, FileMode.Append, FileAccess.Write)))
                     {
                         string fileApd;
                         // The loop probes .001, .002 and so on, incrementing numFile inside the
@@ -697,7 +697,7 @@ namespace Split_and_Merge
 
                     //Get output folder path
                     FileInfo fileInfo = new FileInfo(pathFileToMerge);
-                    txbOutputFolderMerge.Text = pathFolderOutPut = fileInfo.DirectoryName;
+                    txbOutputFolderMerge.Text = pathFolderOutPutMerge = fileInfo.DirectoryName;
                 }
                 else if (pathAndFileName.Contains("."))
                     MessageBox.Show(
@@ -707,7 +707,7 @@ namespace Split_and_Merge
                 else
                 {
                     txbOutputFolderMerge.Text = droppedFilePaths[0];
-                    pathFolderOutPut = droppedFilePaths[0];
+                    pathFolderOutPutMerge = droppedFilePaths[0];
                 }
             }
         }
