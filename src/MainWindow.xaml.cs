@@ -62,8 +62,14 @@ namespace Split_and_Merge
         void worker3_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Completion handlers run on the UI thread, so the text boxes can be filled from the
-            // fields that CheckSum set.
+            // fields that CheckSum set. If the file could not be read, they are cleared instead.
+            btnFileCheckSum.IsEnabled = true;
             Mouse.OverrideCursor = null;
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, "PrileRia", MessageBoxButton.OK, MessageBoxImage.Hand);
+                cksMD5 = cksSHA1 = "";
+            }
             txbMD5.Text = cksMD5;
             txbSHA1.Text = cksSHA1;
         }
@@ -285,6 +291,8 @@ namespace Split_and_Merge
                 txbMD5.Text = "Checking...";
                 txbSHA1.Text = "Checking...";
                 Mouse.OverrideCursor = Cursors.Wait;
+                // Disable browse button until this checksum is done
+                btnFileCheckSum.IsEnabled = false;
 
                 //Func Checksum
                 worker3.RunWorkerAsync();
