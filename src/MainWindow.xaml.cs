@@ -657,8 +657,8 @@ namespace Split_and_Merge
                 pathAndFileName = Path.GetExtension(droppedFilePaths[0]);
 
                 // Path.GetExtension returns the extension including its dot, or an empty string. A
-                // dropped path without an extension is treated as an output folder.
-                if (pathAndFileName.Contains("."))
+                // dropped folder, or a path without an extension, is treated as an output folder.
+                if (pathAndFileName.Contains(".") && !Directory.Exists(droppedFilePaths[0]))
                 {
                     checkFreeSize = true;
                     txbSourceFile.Text = droppedFilePaths[0];
@@ -696,8 +696,8 @@ namespace Split_and_Merge
                 String pathAndFileName = Path.GetExtension(droppedFilePaths[0]);
 
                 // Only an exact ".001" extension is accepted as the first part. Any other
-                // extension is rejected, and a path with no extension is taken as the output
-                // folder.
+                // extension is rejected, and a folder or a path with no extension is taken as the
+                // output folder.
                 if (pathAndFileName == ".001")
                 {
                     txbFileToMerge.Text = droppedFilePaths[0];
@@ -707,7 +707,7 @@ namespace Split_and_Merge
                     FileInfo fileInfo = new FileInfo(pathFileToMerge);
                     txbOutputFolderMerge.Text = pathFolderOutPutMerge = fileInfo.DirectoryName;
                 }
-                else if (pathAndFileName.Contains("."))
+                else if (pathAndFileName.Contains(".") && !Directory.Exists(droppedFilePaths[0]))
                     MessageBox.Show(
                                     "File format is not supported!" +
                                     "\nPlease choose a file with '.001' extension!", "PrileRia", MessageBoxButton.OK,
