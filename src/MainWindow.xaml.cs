@@ -238,6 +238,8 @@ namespace Split_and_Merge
             if (dlg.ShowDialog())
             {
                 txbOutputFolder.Text = pathFolderOutPut = dlg.FileName;
+                // A folder on another drive may have the room that the source drive lacks.
+                if (!checkFreeSize) checkFreeSize = GetFreeSpace(pathFolderOutPut) >= totalSize * 2;
             }
         }
 
@@ -557,8 +559,9 @@ namespace Split_and_Merge
                                                   txblockFileSizeOri.Text = "Original size: " + GetFileSize(totalSize);
                                               });
                         // The check requires twice the estimated size to be free on the drive that
-                        // holds the first part.
-                        if (GetFreeSpace(pathFileToMerge) < totalSize*2)
+                        // holds the first part, or else on that of the output folder.
+                        if (GetFreeSpace(pathFileToMerge) < totalSize*2 &&
+                            GetFreeSpace(pathFolderOutPutMerge) < totalSize*2)
                         {
                             MessageBox.Show("You must free some more space or change the output folder!", "PrileRia",
                                             MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -592,8 +595,7 @@ namespace Split_and_Merge
 
         private long GetFreeSpace(String path)
         {
-            // This reports free space on the drive that holds the given path, not on the chosen
-            // output folder.
+            // This reports free space on the drive that holds the given path.
             DriveInfo driveInfo = new DriveInfo(path);
             return driveInfo.TotalFreeSpace;
         }
@@ -682,6 +684,7 @@ namespace Split_and_Merge
                 {
                     txbOutputFolder.Text = droppedFilePaths[0];
                     pathFolderOutPut = droppedFilePaths[0];
+                    if (!checkFreeSize) checkFreeSize = GetFreeSpace(pathFolderOutPut) >= totalSize*2;
                 }
             }
         }
