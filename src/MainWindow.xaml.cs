@@ -152,6 +152,7 @@ namespace Split_and_Merge
         {
             // Finally
             btnStart.IsEnabled = true;
+            gridSplit.IsEnabled = true;
             Mouse.OverrideCursor = null;
 
             //Play sound
@@ -608,8 +609,10 @@ namespace Split_and_Merge
                 // it.
                 totalPart = Int32.Parse(txbSplitPart.Text.ToString());
 
-                // Disable start button
+                // Disable start button, and the whole split area so that no pick or drop changes
+                // the source or output folder that SplitFile and the deletion read during the run
                 btnStart.IsEnabled = false;
+                gridSplit.IsEnabled = false;
                 Mouse.OverrideCursor = Cursors.Wait;
 
                 // This is reset before every run because worker1_RunWorkerCompleted shows the
