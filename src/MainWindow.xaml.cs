@@ -654,16 +654,16 @@ namespace Split_and_Merge
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop, true))
             {
-                String pathAndFileName;
+                String extension;
 
                 string[] droppedFilePaths =
                     e.Data.GetData(DataFormats.FileDrop, true) as string[];
 
-                pathAndFileName = Path.GetExtension(droppedFilePaths[0]);
+                extension = Path.GetExtension(droppedFilePaths[0]);
 
                 // Path.GetExtension returns the extension including its dot, or an empty string. A
                 // dropped folder, or a path without an extension, is treated as an output folder.
-                if (pathAndFileName.Contains(".") && !Directory.Exists(droppedFilePaths[0]))
+                if (extension.Contains(".") && !Directory.Exists(droppedFilePaths[0]))
                 {
                     checkFreeSize = true;
                     txbSourceFile.Text = droppedFilePaths[0];
@@ -699,12 +699,12 @@ namespace Split_and_Merge
                 string[] droppedFilePaths =
                     e.Data.GetData(DataFormats.FileDrop, true) as string[];
 
-                String pathAndFileName = Path.GetExtension(droppedFilePaths[0]);
+                String extension = Path.GetExtension(droppedFilePaths[0]);
 
                 // Only an exact ".001" extension is accepted as the first part. Any other
                 // extension is rejected, and a folder or a path with no extension is taken as the
                 // output folder.
-                if (pathAndFileName == ".001")
+                if (extension == ".001")
                 {
                     txbFileToMerge.Text = droppedFilePaths[0];
                     pathFileToMerge = droppedFilePaths[0];
@@ -713,7 +713,7 @@ namespace Split_and_Merge
                     FileInfo fileInfo = new FileInfo(pathFileToMerge);
                     txbOutputFolderMerge.Text = pathFolderOutPutMerge = fileInfo.DirectoryName;
                 }
-                else if (pathAndFileName.Contains(".") && !Directory.Exists(droppedFilePaths[0]))
+                else if (extension.Contains(".") && !Directory.Exists(droppedFilePaths[0]))
                     MessageBox.Show(
                                     "File format is not supported!" +
                                     "\nPlease choose a file with '.001' extension!", "PrileRia", MessageBoxButton.OK,
