@@ -306,7 +306,7 @@ namespace Split_and_Merge
         {
             // GetFileSize also refreshes totalSize, which the split and the free-space check both
             // depend on.
-            FileInfo fileInfo = new FileInfo(txbSourceFile.Text.ToString());
+            FileInfo fileInfo = new FileInfo(txbSourceFile.Text);
             totalSize = fileInfo.Length;
             String fileSizeConvert;
 
@@ -368,7 +368,7 @@ namespace Split_and_Merge
         {
             try
             {
-                int numFile = Int32.Parse(txbSplitPart.Text.ToString());
+                int numFile = Int32.Parse(txbSplitPart.Text);
                 // Rounding up lets numFile parts cover the whole file. For example, 1000 bytes in
                 // 3 parts gives 334 bytes per part, and the last part gets the remaining 332. If
                 // the text is not a valid number, partFileSize keeps its previous value.
@@ -453,7 +453,7 @@ namespace Split_and_Merge
                         // partFileSize except the last one, which takes only what is left. For
                         // example, 10 bytes in 3 parts gives partFileSize 4, and the parts hold 4,
                         // 4 and 2 bytes.
-                        Int64 calculatepartFileSize = totalSize - (Int64) i*partFileSize;
+                        Int64 calculatepartFileSize = totalSize - i*partFileSize;
                         if (partFileSize < calculatepartFileSize)
                         {
                             // Parts are named after the source with a three-digit suffix starting
@@ -552,7 +552,7 @@ namespace Split_and_Merge
                         // number of parts. The last part is usually smaller, so this is an upper
                         // bound. For example, parts of 4, 4 and 2 bytes are reported as 12.
                         partFileSize = fileInfo.Length;
-                        totalSize = (long) partFileSize*totalPart;
+                        totalSize = partFileSize*totalPart;
                         // txblockFileSizeOri belongs to the UI thread, and this method runs on
                         // worker2.
                         Dispatcher.Invoke(() =>
@@ -607,7 +607,7 @@ namespace Split_and_Merge
             {
                 // totalPart has to be set before the worker starts, because SplitFile loops over
                 // it.
-                totalPart = Int32.Parse(txbSplitPart.Text.ToString());
+                totalPart = Int32.Parse(txbSplitPart.Text);
 
                 // Disable start button, and the whole split area so that no pick or drop changes
                 // the source or output folder that SplitFile and the deletion read during the run
