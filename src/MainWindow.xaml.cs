@@ -744,8 +744,7 @@ namespace Split_and_Merge
             {
                 using (FileStream stream = File.OpenRead(pathFileToChecksum))
                 {
-                    var checksum = BitConverter.ToString(sha1.ComputeHash(stream)).Replace("-", "");
-                    cksSHA1 = checksum.ToLower();
+                    cksSHA1 = BitConverter.ToString(sha1.ComputeHash(stream)).Replace("-", "").ToLower();
                 }
             }
         }
